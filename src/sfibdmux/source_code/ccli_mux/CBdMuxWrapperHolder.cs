@@ -1,0 +1,5 @@
+internal class CBdMuxWrapperHolder
+{
+    //<summary>member variable for BdMuxWrapper</summary>
+    public static CSfBdMuxWrapper muxWrapper;
+}
