@@ -1,3 +1,4 @@
+using StatusMsg = Ctrl.StatusMsg;
 using System;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
@@ -63,12 +64,18 @@ internal class Module1
 
     internal static unsafe StatusMsg* GetStatus(StatusMsg* pStatusMsg)
     {
+        if (null != CBdMuxWrapperHolder.muxWrapper)
+        {
+            *pStatusMsg = CBdMuxWrapperHolder.muxWrapper.m_LastStatus;
+            return pStatusMsg;
+        }
+
         return (StatusMsg*)0;
     }
 
     internal static unsafe sbyte* GetStatusString(int iStatusNum)
     {
-        return (sbyte*)0;
+        return (sbyte*)Marshal.StringToHGlobalAnsi(((MuxCommon.MuxStatusCode)iStatusNum).ToString());
     }
 }
 //<summary>struct defining Start parameters for the SfBdMux wrapper as seen by CLR world</summary>
