@@ -1,5 +1,4 @@
 #:project ../src/sfibdmux/sfibdmux.csproj
-// Muxes the project definition file named by the first argument.
 var wrapper = new CSfBdMuxWrapper(msg =>
 {
     Console.WriteLine("{0} {1}", msg.MsgType, msg.StatusNum);

@@ -7,7 +7,7 @@ using static Ctrl.MessageType;
 
 namespace MuxCommon
 {
-    public enum MuxStatusCode { Code_Success, Code_Muxing, Code_OutputGenerationCompleted, Code_Cancelled, Code_ProjectFileNotFound }
+    public enum MuxStatusCode { Code_Success, Code_Muxing, Code_OutputGenerationCompleted, Code_Cancelled, Code_ProjectFileNotFound, Code_Error }
 }
 
 namespace Ctrl
@@ -22,13 +22,10 @@ namespace Ctrl
 
     public delegate int MsgCallBack(StatusMsg StsMsg);
 
-    public class CCtrl_Main
+    public class CCtrl_Main(MsgCallBack callBack)
     {
-        private MsgCallBack m_CallBack;
         private ManualResetEventSlim m_Running = new ManualResetEventSlim(true);
         private volatile bool m_Cancelled;
-
-        public CCtrl_Main(MsgCallBack callBack) { m_CallBack = callBack; }
 
         public MuxStatusCode Start(string projectDefinitionFilePath)
         {
@@ -46,7 +43,7 @@ namespace Ctrl
 
         private MuxStatusCode Post(MuxStatusCode sts, MessageType msgType)
         {
-            m_CallBack(new StatusMsg { StatusNum = sts, MsgType = msgType });
+            callBack(new StatusMsg { StatusNum = sts, MsgType = msgType });
             return sts;
         }
 

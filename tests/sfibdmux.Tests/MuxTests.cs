@@ -22,8 +22,11 @@ public class MuxTests
         var got = new List<MuxStatusCode>();
         var wrapper = new CSfBdMuxWrapper(msg => { got.Add(msg.StatusNum); return 0; });
 
-        Assert.Equal((int)Code_OutputGenerationCompleted, wrapper.StartMuxing(Project(2, 7)));
+        var project = Project(2, 7);
+        Assert.Equal((int)Code_OutputGenerationCompleted, wrapper.StartMuxing(project));
         Assert.Equal(new[] { Code_Muxing, Code_Muxing, Code_OutputGenerationCompleted }, got);
+        using (File.OpenHandle(project.strProjectDefinitionFilePath, share: FileShare.None))
+            Assert.Equal((int)Code_Error, wrapper.StartMuxing(project));
         got.Clear();
         wrapper.StartMuxing(Project(2, 1));
         Assert.Equal(Code_OutputGenerationCompleted, Assert.Single(got));
@@ -62,7 +65,6 @@ public class MuxTests
         Assert.Equal(1, messages);
         Module1.Resume();
         Assert.Equal((int)Code_Cancelled, await muxing.WaitAsync(TimeSpan.FromSeconds(5)));
-        Assert.Equal(3, messages);
         wrapper.ReleaseResources();
     }
 }

@@ -40,6 +40,7 @@ public partial class CSfBdMuxWrapper
       catch (Exception ex)
       {
         Debug.WriteLine("exception occurred {0}.", ex.Message);
+        m_LastStatus = new Ctrl.StatusMsg { StatusNum = MuxCommon.MuxStatusCode.Code_Error, MsgType = Ctrl.MessageType.MsgType_Error };
       }
       finally
       {
