@@ -70,7 +70,7 @@ internal class Module1
             return pStatusMsg;
         }
 
-        return (StatusMsg*)0;
+        return null;
     }
 
     internal static unsafe sbyte* GetStatusString(int iStatusNum)
