@@ -130,7 +130,7 @@ public partial class CSfBdMuxWrapper
         Ctrl.CCtrl_Main controller = m_Controller;
         if (null != controller)
         {
-          MuxCommon.MuxStatusCode sts = controller.Pause();
+          controller.Pause();
         }
       } //try
       catch (Exception ex)
@@ -149,7 +149,7 @@ public partial class CSfBdMuxWrapper
         Ctrl.CCtrl_Main controller = m_Controller;
         if (null != controller)
         {
-          MuxCommon.MuxStatusCode sts = controller.Resume();
+          controller.Resume();
         }
       } //try
       catch (Exception ex)
